@@ -1,0 +1,58 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Diagnostics;
+using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Collections;
+using System.Drawing;
+using System.Windows.Forms;
+
+
+/// <summary>Generic utility module.</summary>
+[CompilationMapping(SourceConstructFlags.Module)]
+public static class Util
+{
+    /// <summary>
+    /// Blends each channel, alpha included, as c1 + t * (c2 - c1). The result is cut to an int and
+    /// clamped to 0..255, so t outside 0..1 extrapolates until it hits the limits.
+    /// </summary>
+    [CompilationArgumentCounts(new int[] { 1, 1, 1 })]
+    public static Color lerp_color(Color c1, Color c2, float t)
+    {
+        int num;
+        float num2;
+        float num3;
+        float num4;
+        // For example, with red channels 100 and 200: t = 0.25 gives 125, t = 2 gives 300 clamped
+        // to 255, and t = -1 gives 0. The cast drops the fraction, so 10.9 becomes 10.
+        return Color.FromArgb((((num = (int)(num2 = ((float)c1.A + t * ((num3 = (float)c2.A) - (num4 = (float)c1.A)))))) < 0) ? 0 : ((num <= 255) ? num : 255), (((num = (int)(num2 = (float)c1.R + t * ((num3 = (float)c2.R) - (num4 = (float)c1.R))))) < 0) ? 0 : ((num <= 255) ? num : 255), (((num = (int)(num2 = (float)c1.G + t * ((num3 = (float)c2.G) - (num4 = (float)c1.G))))) < 0) ? 0 : ((num <= 255) ? num : 255), (((num = (int)(num2 = (float)c1.B + t * ((num3 = (float)c2.B) - (num4 = (float)c1.B))))) < 0) ? 0 : ((num <= 255) ? num : 255));
+    }
+
+    /// <summary>
+    /// One Random shared by all callers and seeded once at first use. System.Random is not
+    /// thread-safe, so any use from several threads needs outside locking.
+    /// </summary>
+    [CompilationMapping(SourceConstructFlags.Value)]
+    public static Random random_gen
+    {
+        get
+        {
+            return Caching.RandomDefaults.SharedRandom;
+        }
+    }
+}
+
+namespace Caching
+{
+    internal static class RandomDefaults
+    {
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        internal static readonly Random SharedRandom;
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        internal static int initCounter;
+
+        static RandomDefaults()
+        {
+            SharedRandom = new Random();
+        }
+    }
+}

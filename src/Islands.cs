@@ -1,0 +1,295 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using Microsoft.FSharp.Core;
+
+public static partial class Islands {
+    [Serializable]
+    [CompilationMappingAttribute (SourceConstructFlags.RecordType)]
+    public sealed class field : IEquatable<field>, System.Collections.IStructuralEquatable {
+        [DebuggerBrowsable (DebuggerBrowsableState.Never)]
+        internal int width;
+        [DebuggerBrowsable (DebuggerBrowsableState.Never)]
+        internal int height;
+        [DebuggerBrowsable (DebuggerBrowsableState.Never)]
+        internal float[] data;
+        [DebuggerBrowsable (DebuggerBrowsableState.Never)]
+        internal Bitmap bitmap;
+        [CompilationMapping (SourceConstructFlags.Field, 0)]
+        public int field_w {
+            get {
+                return this.width;
+            }
+        }
+        [CompilationMapping (SourceConstructFlags.Field, 1)]
+        public int field_h {
+            get {
+                return this.height;
+            }
+        }
+        [CompilationMapping (SourceConstructFlags.Field, 2)]
+        public float[] field_data {
+            get {
+                return this.data;
+            }
+        }
+        [CompilationMapping (SourceConstructFlags.Field, 3)]
+        public Bitmap field_bitmap {
+            get {
+                return this.bitmap;
+            }
+        }
+        /// <summary>
+        /// field_data must hold at least field_w * field_h values and the bitmap must be at least
+        /// that size in pixels, or set and add fail on valid coordinates.
+        /// </summary>
+        public field(int field_w, int field_h, float[] field_data, Bitmap field_bitmap) {
+            width = field_w;
+            height = field_h;
+            data = field_data;
+            bitmap = field_bitmap;
+        }
+        public int GetHashCode(System.Collections.IEqualityComparer comp) {
+            if (this != null) {
+                int num = 0;
+                num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, bitmap) + ((num << 6) + (num >> 2)));
+                num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, data) + ((num << 6) + (num >> 2)));
+                num = -1640531527 + (height + ((num << 6) + (num >> 2)));
+                num = -1640531527 + (width + ((num << 6) + (num >> 2)));
+                return num;
+            }
+            return 0;
+        }
+        public override int GetHashCode() {
+            return GetHashCode(LanguagePrimitives.GenericEqualityComparer);
+        }
+        public bool Equals(object obj, System.Collections.IEqualityComparer comp) {
+            if (this != null) {
+                field class1 = obj as field;
+                if (class1 != null) {
+                    if (width == class1.width) {
+                        if (height == class1.height) {
+                            if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, data, class1.data)) {
+                                return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, bitmap, class1.bitmap);
+                            }
+                            return false;
+                        }
+                        return false;
+                    }
+                    return false;
+                }
+                return false;
+            }
+            return obj == null;
+        }
+        public bool Equals(field obj) {
+            if (this != null) {
+                if (obj != null) {
+                    if (width == obj.width) {
+                        if (height == obj.height) {
+                            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(data, obj.data)) {
+                                return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(bitmap, obj.bitmap);
+                            }
+                            return false;
+                        }
+                        return false;
+                    }
+                    return false;
+                }
+                return false;
+            }
+            return obj == null;
+        }
+        public override bool Equals(object obj) {
+            field class1 = obj as field;
+            if (class1 != null) {
+                return Equals(class1);
+            }
+            return false;
+        }
+    }
+    /// <summary>
+    /// Cells outside the grid read as 0, which is the lowest value a cell can hold.
+    /// </summary>
+    public static float get(field fld, int x, int y) {
+        if (x >= 0) {
+            if (y >= 0) {
+                if (x < fld.field_w) {
+                    if (y < fld.field_h) {
+                        // Row-major index: on a 10-wide grid, (3, 2) is element 3 + 2 * 10 = 23.
+                        return fld.field_data[x + y * fld.field_w];
+                    }
+                    return 0f;
+                }
+                return 0f;
+            }
+            return 0f;
+        }
+        return 0f;
+    }
+    /// <summary>
+    /// Coordinates outside the grid snap to the nearest edge cell, so an area hanging off the
+    /// border repeats its edge values. On an empty grid the index becomes -1 and the read throws.
+    /// </summary>
+    public static float get_clamp(field fld, int x, int y) {
+        int num1 = fld.field_w - 1;
+        int num;
+        if (x < 0) {
+            num = 0;
+        }
+        else if (x > num1) {
+            num = num1;
+        }
+        else {
+            num = x;
+        }
+        int num2 = num;
+        int num3 = fld.field_h - 1;
+        int num4;
+        if (y < 0) {
+            num4 = 0;
+        }
+        else if (y > num3) {
+            num4 = num3;
+        }
+        else {
+            num4 = y;
+        }
+        int num5 = num4;
+        return fld.field_data[num2 + num5 * fld.field_w];
+    }
+    /// <summary>
+    /// Writes outside the grid are ignored. Values are clamped to 0..1 before storing, and the
+    /// bitmap pixel is repainted so it stays in step with the data.
+    /// </summary>
+    public static void set(field fld, int x, int y, float v) {
+        if (x >= 0) {
+            if (y >= 0) {
+                if (x < fld.field_w) {
+                    if (y < fld.field_h) {
+                        float num;
+                        if (v < 0f) {
+                            num = 0f;
+                        }
+                        else if (v > 1f) {
+                            num = 1f;
+                        }
+                        else {
+                            num = v;
+                        }
+                        float cl = num;
+                        fld.field_data[x + y * fld.field_w] = cl;
+                        fld.field_bitmap.SetPixel(x, y, color_from_value(cl));
+                        return;
+                    }
+                    return;
+                }
+                return;
+            }
+            return;
+        }
+        return;
+    }
+    /// <summary>
+    /// Like set, but adds to the current value; the sum is clamped, so repeated adds saturate at 0
+    /// or 1 instead of overflowing the range.
+    /// </summary>
+    public static void add(field fld, int x, int y, float v) {
+        if (x >= 0) {
+            if (y >= 0) {
+                if (x < fld.field_w) {
+                    if (y < fld.field_h) {
+                        int num = x + y * fld.field_w;
+                        float num_1 = fld.field_data[num] + v;
+                        float num_2;
+                        if (num_1 < 0f) {
+                            num_2 = 0f;
+                        }
+                        else if (num_1 > 1f) {
+                            num_2 = 1f;
+                        }
+                        else {
+                            num_2 = num_1;
+                        }
+                        float num3 = num_2;
+                        fld.field_data[num] = num3;
+                        fld.field_bitmap.SetPixel(x, y, color_from_value(num3));
+                        return;
+                    }
+                    return;
+                }
+                return;
+            }
+            return;
+        }
+        return;
+    }
+    /// <summary>
+    /// Makes amt additions of v at random points within size cells of (x, y). Multiplying two
+    /// random factors for the radius puts more hits near the centre. Offsets are truncated toward
+    /// zero, and points landing off the grid are dropped by add. An amt of 0 or less does nothing.
+    /// </summary>
+    public static void random_add(field fld, int x, int y, int amt, float size, float v) {
+        int num1 = 1;
+        int num = amt;
+        if (num >= num1) {
+            int loopVar0 = num1;
+            for (; loopVar0 <= num; ++loopVar0) {
+                float dir = Util.rand_float(0, (float)Math.PI * 2);
+                float rad = Util.rand_float(0, size) * Util.rand_float(0, 1);
+                float x_1 = (float)Math.Cos(dir) * rad;
+                float y_1 = (float)Math.Sin(dir) * rad;
+                add(fld, x + (int)x_1, y + (int)y_1, v);
+            }
+        }
+    }
+    /// <summary>
+    /// True when more than 60% of the xs by ys area starting at (x, y) has height 0.7 or more. Edge
+    /// cells are counted again for parts of the area outside the grid.
+    /// </summary>
+    public static bool is_full(field fld, int x, int y, int xs, int ys) {
+        int k = 0;
+        int num1 = 0;
+        int num2 = ys - 1;
+        if (num2 >= num1) {
+            for (int j = num1; j <= num2; j++) {
+                int num3 = 0;
+                int num4 = xs - 1;
+                if (num4 >= num3) {
+                    for (int i = num3; i <= num4; i++) {
+                        float f = get_clamp(fld, x + i, y + j);
+                        if (f >= 0.7f) {
+                            k++;
+                        }
+                    }
+                }
+            }
+        }
+        // Integer division rounds the threshold down: a 3 by 3 area gives 9 * 60 / 100 = 5, so at
+        // least 6 cells must qualify. An empty area has k = 0 and a threshold of 0, so it returns
+        // false.
+        return k > xs * ys * 60 / 100;
+    }
+    /// <summary>
+    /// Refills every cell with low random values between 0 and 0.2 rather than zero, repainting the
+    /// whole bitmap through set one pixel at a time.
+    /// </summary>
+    public static void clear(field fld) {
+        int num1 = fld.field_w;
+        int num2 = fld.field_h;
+        int num3 = 0;
+        int num4 = num2 - 1;
+        if (num4 >= num3) {
+            for (int y = num3; y <= num4; y++) {
+                int num5 = 0;
+                int num6 = num1 - 1;
+                if (num6 >= num5) {
+                    for (int x = num5; x <= num6; x++) {
+                        set(fld, x, y, Util.rand_float(0, 0.2f));
+                    }
+                }
+            }
+        }
+    }
+}
