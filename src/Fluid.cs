@@ -16,6 +16,15 @@ public static partial class Fluid
     }
 
     /// <summary>
+    /// Share of each value that a collision keeps; the rest, 0.59, relaxes toward equilibrium.
+    /// </summary>
+    [CompilationMapping(SourceConstructFlags.Value)]
+    public static float smoothness_one_minus
+    {
+        get { return 1f - 0.59f; }
+    }
+
+    /// <summary>
     /// Returns the sum of the nine flow values of a cell, or 0 for coordinates outside the grid.
     /// </summary>
     [CompilationArgumentCounts(new int[]
@@ -156,6 +165,42 @@ public static partial class Fluid
             // and decays unless fed from the left column.
             dest[idx9 + dir] = (smoothness_one_minus * dest[idx9 + dir] + 0.59f * equilibrium) * 0.99f;
         }
+    }
+
+    /// <summary>
+    /// Goes on with @field.CompareTo after dataCur, using the generic comparer for the arrays.
+    /// </summary>
+    internal static int auj(@field a, @field b, int result, Unit unitVar)
+    {
+        return Fluid.auk(LanguagePrimitives.GenericComparer, a, b, result, null);
+    }
+
+    /// <summary>
+    /// A positive result from dataCur is kept; on 0 the comparison goes on over dataTmp, blocked,
+    /// width and height, the first difference deciding.
+    /// </summary>
+    internal static int auk(IComparer comp, @field a, @field b, int result, Unit unitVar)
+    {
+        if (result > 0)
+        {
+            return result;
+        }
+        result = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<float[]>(comp, a.dataTmp, b.dataTmp);
+        if (result != 0)
+        {
+            return result;
+        }
+        result = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<bool[]>(comp, a.blocked, b.blocked);
+        if (result != 0)
+        {
+            return result;
+        }
+        result = a.width.CompareTo(b.width);
+        if (result != 0)
+        {
+            return result;
+        }
+        return a.height.CompareTo(b.height);
     }
 
     /// <summary>

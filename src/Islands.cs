@@ -110,6 +110,16 @@ public static partial class Islands {
         }
     }
     /// <summary>
+    /// Pixel colour for a height in 0..1: below 0.7 sea, darker the deeper; from 0.7 up land,
+    /// from sand to green.
+    /// </summary>
+    public static Color color_from_value(float v) {
+        if (v < 0.7f) {
+            return Util.lerp_color(Color.FromArgb(0, 30, 90), Color.FromArgb(40, 110, 190), v / 0.7f);
+        }
+        return Util.lerp_color(Color.FromArgb(194, 178, 128), Color.FromArgb(60, 140, 50), (v - 0.7f) / 0.3f);
+    }
+    /// <summary>
     /// Cells outside the grid read as 0, which is the lowest value a cell can hold.
     /// </summary>
     public static float get(field fld, int x, int y) {

@@ -154,11 +154,11 @@ public static partial class Program
     // between two ticks leave the held flag unchanged, so no edge is reported.
     mouseRef.contents = new GameState.mouse_state(
       (float)Program.MouseX.contents, (float)Program.MouseY.contents,
-      leftDown, leftDown && !previous.mouse_lmb_was, !leftDown && previous.mouse_lmb_was,
-      rightDown, rightDown && !previous.mouse_rmb_was, !rightDown && previous.mouse_rmb_was);
+      leftDown, leftDown && !previous.mouse_left_down, !leftDown && previous.mouse_left_down,
+      rightDown, rightDown && !previous.mouse_right_down, !rightDown && previous.mouse_right_down);
     // The elapsed time is always the fixed SecondsPerFrame and is never measured, so a slow tick
     // slows the game down instead of making it skip ahead.
-    GameState.game_state_update_res result = FSharpFunc<float, GameState.mouse_state>.InvokeFast<GameState.game_state_update_res>(Program.GameStateRef.contents.game_update_frame, Program.SecondsPerFrame, Program.MouseStateRef.contents);
+    GameState.game_state_update_res result = FSharpFunc<float, GameState.mouse_state>.InvokeFast<GameState.game_state_update_res>(Program.GameStateRef.contents.gs_update, Program.SecondsPerFrame, Program.MouseStateRef.contents);
     // Any result other than GSU_Change or _GSU_Quit leaves the current game state in place.
     if (result is GameState.game_state_update_res.GSU_Change)
     {
@@ -172,6 +172,15 @@ public static partial class Program
     // Painting goes through Invalidate, so drawing happens in the panel's Paint handler and not in
     // this tick.
     Program.DrawSurface.Invalidate();
+  }
+
+  /// <summary>
+  /// Copies the event's position into the pointer cells that UpdateFrame samples.
+  /// </summary>
+  internal static void UpdateMousePosition(MouseEventArgs e)
+  {
+    Program.MouseX.contents = e.X;
+    Program.MouseY.contents = e.Y;
   }
 
   /// <summary>
@@ -275,7 +284,7 @@ public static partial class Program
     public override Unit Invoke(PaintEventArgs e)
     {
       Graphics graphic = e.Graphics;
-      return Program.GameStateRef.contents.game_render_frame.Invoke(graphic);
+      return Program.GameStateRef.contents.gs_draw.Invoke(graphic);
     }
   }
 

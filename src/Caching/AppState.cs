@@ -28,7 +28,7 @@ namespace Caching {
     /// message loop until the form closes.
     /// </summary>
     [STAThread]
-    public static void Start () {
+    public static void Main () {
       SecondsPerFrameValue = 1 / 30.0f;
       // The value is truncated to an int, so 1000/30 = 33.33 becomes 33 ms, about 30.3 ticks per
       // second. The game still steps by 1/30 s each tick.

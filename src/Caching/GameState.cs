@@ -70,6 +70,72 @@ public static partial class GameState
             && @this.rightReleased == other.rightReleased;
     }
 
+    /// <summary>
+    /// Goes on with CompareTo's ordering after an equal mouse_x, using the generic comparer for a
+    /// NaN mouse_y.
+    /// </summary>
+    internal static int ave(mouse_state x, mouse_state y, Unit unitVar)
+    {
+        return GameState.avg(LanguagePrimitives.GenericComparer, x, y, null);
+    }
+
+    /// <summary>
+    /// mouse_y by the same rule CompareTo uses for mouse_x, then the six button flags in
+    /// declaration order, false before true. The first difference decides.
+    /// </summary>
+    internal static int avg(IComparer comp, mouse_state x, mouse_state y, Unit unitVar)
+    {
+        float thisY = x.mouseY;
+        float otherY = y.mouseY;
+        int num = (thisY < otherY) ? (-1) : ((thisY > otherY) ? 1 : ((thisY == otherY) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<float>(comp, thisY, otherY)));
+        if (num != 0)
+        {
+            return num;
+        }
+        num = x.leftDown.CompareTo(y.leftDown);
+        if (num != 0)
+        {
+            return num;
+        }
+        num = x.leftPressed.CompareTo(y.leftPressed);
+        if (num != 0)
+        {
+            return num;
+        }
+        num = x.leftReleased.CompareTo(y.leftReleased);
+        if (num != 0)
+        {
+            return num;
+        }
+        num = x.rightDown.CompareTo(y.rightDown);
+        if (num != 0)
+        {
+            return num;
+        }
+        num = x.rightPressed.CompareTo(y.rightPressed);
+        if (num != 0)
+        {
+            return num;
+        }
+        return x.rightReleased.CompareTo(y.rightReleased);
+    }
+
+    /// <summary>
+    /// Typed equality over all eight fields. Unlike EqualsMouseState, two NaN coordinates count as
+    /// equal, so a state always equals itself.
+    /// </summary>
+    internal static bool avj(mouse_state a, mouse_state b, Unit unitVar)
+    {
+        return (a.mouseX == b.mouseX || (float.IsNaN(a.mouseX) && float.IsNaN(b.mouseX)))
+            && (a.mouseY == b.mouseY || (float.IsNaN(a.mouseY) && float.IsNaN(b.mouseY)))
+            && a.leftDown == b.leftDown
+            && a.leftPressed == b.leftPressed
+            && a.leftReleased == b.leftReleased
+            && a.rightDown == b.rightDown
+            && a.rightPressed == b.rightPressed
+            && a.rightReleased == b.rightReleased;
+    }
+
     // Mouse state after polling.
     // We need pressed and released individually for both left and right of the mouse because these events are independent.
     [Serializable]

@@ -28,6 +28,15 @@ public static class Util
     }
 
     /// <summary>
+    /// A float drawn uniformly between min and max from the shared random_gen.
+    /// </summary>
+    [CompilationArgumentCounts(new int[] { 1, 1 })]
+    public static float rand_float(float min, float max)
+    {
+        return min + (float)Util.random_gen.NextDouble() * (max - min);
+    }
+
+    /// <summary>
     /// One Random shared by all callers and seeded once at first use. System.Random is not
     /// thread-safe, so any use from several threads needs outside locking.
     /// </summary>
