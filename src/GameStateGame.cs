@@ -78,19 +78,19 @@ public static class GameStateGame
             g.DrawImage(this.islands.field_bitmap, 0, 0, this.islands.field_w, this.islands.field_h);
             Fluid.@field fld = this.fluid.contents;
             float scale = cell_size / inflow_speed;
-            for (int j = 0; j < fld.field_h; j++)
+            using (Pen pen = new Pen(Color.White))
             {
-                for (int i = 0; i < fld.field_w; i++)
+                for (int j = 0; j < fld.field_h; j++)
                 {
-                    if (!Fluid.get_blocked(fld, i, j))
+                    for (int i = 0; i < fld.field_w; i++)
                     {
-                        Tuple<float, float> velocity = Fluid.get_velocity(fld, i, j);
-                        float speed = (float)Math.Sqrt(velocity.Item1 * velocity.Item1 + velocity.Item2 * velocity.Item2);
-                        Color color = Util.lerp_color(Color.FromArgb(90, 160, 230), Color.FromArgb(230, 245, 255), Math.Min(speed / inflow_speed, 1f));
-                        float centreX = i * cell_size + cell_size / 2f;
-                        float centreY = j * cell_size + cell_size / 2f;
-                        using (Pen pen = new Pen(color))
+                        if (!Fluid.get_blocked(fld, i, j))
                         {
+                            Tuple<float, float> velocity = Fluid.get_velocity(fld, i, j);
+                            float speed = (float)Math.Sqrt(velocity.Item1 * velocity.Item1 + velocity.Item2 * velocity.Item2);
+                            pen.Color = Util.lerp_color(Color.FromArgb(90, 160, 230), Color.FromArgb(230, 245, 255), Math.Min(speed / inflow_speed, 1f));
+                            float centreX = i * cell_size + cell_size / 2f;
+                            float centreY = j * cell_size + cell_size / 2f;
                             g.DrawLine(pen, centreX, centreY, centreX + velocity.Item1 * scale, centreY + velocity.Item2 * scale);
                         }
                     }
