@@ -62,9 +62,8 @@ public static class Storage {
             // A stored value of another registry type makes this cast throw; the catch below turns
             // that, a parse failure or a registry error into the default.
             string h = (string)g.GetValue(id, (object)b);
-            // int.Parse uses the current culture, while values are written with the invariant
-            // culture.
-            a = int.Parse(h);
+            // Values are written with the invariant culture, so they are parsed with it too.
+            a = int.Parse(h, (IFormatProvider)(object)CultureInfo.InvariantCulture);
         }
         catch (Exception) {
             a = def_val;
