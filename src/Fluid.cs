@@ -170,16 +170,16 @@ public static partial class Fluid
     /// <summary>
     /// Goes on with @field.CompareTo after dataCur, using the generic comparer for the arrays.
     /// </summary>
-    internal static int auj(@field a, @field b, int result, Unit unitVar)
+    internal static int CompareFieldAfterData(@field a, @field b, int result, Unit unitVar)
     {
-        return Fluid.auk(LanguagePrimitives.GenericComparer, a, b, result, null);
+        return Fluid.CompareFieldAfterDataWith(LanguagePrimitives.GenericComparer, a, b, result, null);
     }
 
     /// <summary>
     /// A positive result from dataCur is kept; on 0 the comparison goes on over dataTmp, blocked,
     /// width and height, the first difference deciding.
     /// </summary>
-    internal static int auk(IComparer comp, @field a, @field b, int result, Unit unitVar)
+    internal static int CompareFieldAfterDataWith(IComparer comp, @field a, @field b, int result, Unit unitVar)
     {
         if (result > 0)
         {
@@ -609,7 +609,7 @@ public static partial class Fluid
                 {
                     return result;
                 }
-                return Fluid.auj(this, obj, result, null);
+                return Fluid.CompareFieldAfterData(this, obj, result, null);
             }
             return 1;
         }
@@ -629,7 +629,7 @@ public static partial class Fluid
                 {
                     return result;
                 }
-                return Fluid.auk(comp, this, other, result, null);
+                return Fluid.CompareFieldAfterDataWith(comp, this, other, result, null);
             }
             return 1;
         }

@@ -74,16 +74,16 @@ public static partial class GameState
     /// Goes on with CompareTo's ordering after an equal mouse_x, using the generic comparer for a
     /// NaN mouse_y.
     /// </summary>
-    internal static int ave(mouse_state x, mouse_state y, Unit unitVar)
+    internal static int CompareMouseStateAfterX(mouse_state x, mouse_state y, Unit unitVar)
     {
-        return GameState.avg(LanguagePrimitives.GenericComparer, x, y, null);
+        return GameState.CompareMouseStateAfterXWith(LanguagePrimitives.GenericComparer, x, y, null);
     }
 
     /// <summary>
     /// mouse_y by the same rule CompareTo uses for mouse_x, then the six button flags in
     /// declaration order, false before true. The first difference decides.
     /// </summary>
-    internal static int avg(IComparer comp, mouse_state x, mouse_state y, Unit unitVar)
+    internal static int CompareMouseStateAfterXWith(IComparer comp, mouse_state x, mouse_state y, Unit unitVar)
     {
         float thisY = x.mouseY;
         float otherY = y.mouseY;
@@ -124,7 +124,7 @@ public static partial class GameState
     /// Typed equality over all eight fields. Unlike EqualsMouseState, two NaN coordinates count as
     /// equal, so a state always equals itself.
     /// </summary>
-    internal static bool avj(mouse_state a, mouse_state b, Unit unitVar)
+    internal static bool EqualsMouseStateTyped(mouse_state a, mouse_state b, Unit unitVar)
     {
         return (a.mouseX == b.mouseX || (float.IsNaN(a.mouseX) && float.IsNaN(b.mouseX)))
             && (a.mouseY == b.mouseY || (float.IsNaN(a.mouseY) && float.IsNaN(b.mouseY)))
@@ -237,8 +237,8 @@ public static partial class GameState
             }
         }
         /// <summary>
-        /// Orders by mouse_x first, and only ties go on to GameState.ave. A non-null state sorts
-        /// after null, and null equals null.
+        /// Orders by mouse_x first, and only ties go on to GameState.CompareMouseStateAfterX. A
+        /// non-null state sorts after null, and null equals null.
         /// </summary>
         public int CompareTo(mouse_state obj)
         {
@@ -262,8 +262,9 @@ public static partial class GameState
                     {
                         return num;
                     }
-                    // An equal mouse_x defers the rest of the ordering to GameState.ave.
-                    return GameState.ave(x, x2, null);
+                    // An equal mouse_x defers the rest of the ordering to
+                    // GameState.CompareMouseStateAfterX.
+                    return GameState.CompareMouseStateAfterX(x, x2, null);
                 }
                 else
                 {
@@ -310,9 +311,9 @@ public static partial class GameState
                     {
                         return num;
                     }
-                    // An equal mouse_x defers to GameState.avg, passing the caller's comparer
-                    // along.
-                    return GameState.avg(comp, x2, x3, null);
+                    // An equal mouse_x defers to GameState.CompareMouseStateAfterXWith, passing the
+                    // caller's comparer along.
+                    return GameState.CompareMouseStateAfterXWith(comp, x2, x3, null);
                 }
                 else
                 {
@@ -356,7 +357,7 @@ public static partial class GameState
             return (obj == null);
         }
         /// <summary>
-        /// Typed equality goes through GameState.avj, not EqualsMouseState.
+        /// Typed equality goes through GameState.EqualsMouseStateTyped, not EqualsMouseState.
         /// </summary>
         public bool Equals(mouse_state obj)
         {
@@ -364,7 +365,7 @@ public static partial class GameState
             {
                 if (obj != null)
                 {
-                    return GameState.avj(this, obj, null);
+                    return GameState.EqualsMouseStateTyped(this, obj, null);
                 }
                 return false;
             }
