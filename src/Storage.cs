@@ -27,71 +27,36 @@ public static class Storage {
         /// reuse the same open key instead of creating it again.
         /// </summary>
         public override RegistryKey Invoke(Microsoft.FSharp.Core.Unit unitVar0) {
-            FSharpOption<RegistryKey> a = RegistryCache.contents;
-            if (a == null) {
-                RegistryKey b = Registry.CurrentUser.CreateSubKey("Software\\DareIslands");
-                RegistryCache.contents = FSharpOption<RegistryKey>.Some(b);
-                return b;
+            FSharpOption<RegistryKey> cached = RegistryCache.contents;
+            if (cached == null) {
+                RegistryKey key = Registry.CurrentUser.CreateSubKey("Software\\DareIslands");
+                RegistryCache.contents = FSharpOption<RegistryKey>.Some(key);
+                return key;
             }
-            return a.Value;
+            return cached.Value;
         }
     }
     public static int get_int(string id, int def_val) {
-        int a;
+        int result;
         try {
             // The default is formatted the same way set_int writes values, so a missing entry
             // parses back to def_val through the same path as a stored one.
-            object c = (object)def_val;
-            string i;
-            if (c != null) {
-                IFormattable d = c as IFormattable;
-                if ((object)d != null) {
-                    IFormattable e = d;
-                    i = e.ToString((string)null, (IFormatProvider)(object)CultureInfo.InvariantCulture);
-                }
-                else {
-                    object f = c;
-                    i = f.ToString();
-                }
-            }
-            else {
-                i = "";
-            }
-            string b = i;
-            RegistryKey g = get_registry.Invoke((Microsoft.FSharp.Core.Unit)null);
+            string defaultText = def_val.ToString(CultureInfo.InvariantCulture);
             // A stored value of another registry type makes this cast throw; the catch below turns
             // that, a parse failure or a registry error into the default.
-            string h = (string)g.GetValue(id, (object)b);
+            string text = (string)get_registry.Invoke(null).GetValue(id, defaultText);
             // Values are written with the invariant culture, so they are parsed with it too.
-            a = int.Parse(h, (IFormatProvider)(object)CultureInfo.InvariantCulture);
+            result = int.Parse(text, CultureInfo.InvariantCulture);
         }
         catch (Exception) {
-            a = def_val;
+            result = def_val;
         }
-        return a;
+        return result;
     }
     public static void set_int(string id, int v) {
-        string a;
-        object b = (object)v;
-        string f;
-        if (b != null) {
-            IFormattable c = b as IFormattable;
-            if ((object)c != null) {
-                IFormattable d = c;
-                f = d.ToString((string)null, (IFormatProvider)(object)CultureInfo.InvariantCulture);
-            }
-            else {
-                object e = b;
-                f = e.ToString();
-            }
-        }
-        else {
-            f = "";
-        }
-        a = f;
         // Values are always written as strings, never as DWORDs, so get_int can cast the result
         // straight to string.
-        get_registry.Invoke((Microsoft.FSharp.Core.Unit)null).SetValue(id, (object)a);
+        get_registry.Invoke(null).SetValue(id, v.ToString(CultureInfo.InvariantCulture));
     }
 }
 
