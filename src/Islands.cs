@@ -52,12 +52,12 @@ public static partial class Islands {
         }
         public int GetHashCode(System.Collections.IEqualityComparer comp) {
             if (this != null) {
-                int num = 0;
-                num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, bitmap) + ((num << 6) + (num >> 2)));
-                num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, data) + ((num << 6) + (num >> 2)));
-                num = -1640531527 + (height + ((num << 6) + (num >> 2)));
-                num = -1640531527 + (width + ((num << 6) + (num >> 2)));
-                return num;
+                int hash = 0;
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, bitmap) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, data) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (height + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (width + ((hash << 6) + (hash >> 2)));
+                return hash;
             }
             return 0;
         }
@@ -66,12 +66,12 @@ public static partial class Islands {
         }
         public bool Equals(object obj, System.Collections.IEqualityComparer comp) {
             if (this != null) {
-                field class1 = obj as field;
-                if (class1 != null) {
-                    if (width == class1.width) {
-                        if (height == class1.height) {
-                            if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, data, class1.data)) {
-                                return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, bitmap, class1.bitmap);
+                field other = obj as field;
+                if (other != null) {
+                    if (width == other.width) {
+                        if (height == other.height) {
+                            if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, data, other.data)) {
+                                return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, bitmap, other.bitmap);
                             }
                             return false;
                         }
@@ -102,9 +102,9 @@ public static partial class Islands {
             return obj == null;
         }
         public override bool Equals(object obj) {
-            field class1 = obj as field;
-            if (class1 != null) {
-                return Equals(class1);
+            field other = obj as field;
+            if (other != null) {
+                return Equals(other);
             }
             return false;
         }
@@ -143,31 +143,29 @@ public static partial class Islands {
     /// border repeats its edge values. On an empty grid the index becomes -1 and the read throws.
     /// </summary>
     public static float get_clamp(field fld, int x, int y) {
-        int num1 = fld.field_w - 1;
-        int num;
+        int maxX = fld.field_w - 1;
+        int cx;
         if (x < 0) {
-            num = 0;
+            cx = 0;
         }
-        else if (x > num1) {
-            num = num1;
+        else if (x > maxX) {
+            cx = maxX;
         }
         else {
-            num = x;
+            cx = x;
         }
-        int num2 = num;
-        int num3 = fld.field_h - 1;
-        int num4;
+        int maxY = fld.field_h - 1;
+        int cy;
         if (y < 0) {
-            num4 = 0;
+            cy = 0;
         }
-        else if (y > num3) {
-            num4 = num3;
+        else if (y > maxY) {
+            cy = maxY;
         }
         else {
-            num4 = y;
+            cy = y;
         }
-        int num5 = num4;
-        return fld.field_data[num2 + num5 * fld.field_w];
+        return fld.field_data[cx + cy * fld.field_w];
     }
     /// <summary>
     /// Writes outside the grid are ignored. Values are clamped to 0..1 before storing, and the
@@ -178,17 +176,16 @@ public static partial class Islands {
             if (y >= 0) {
                 if (x < fld.field_w) {
                     if (y < fld.field_h) {
-                        float num;
+                        float cl;
                         if (v < 0f) {
-                            num = 0f;
+                            cl = 0f;
                         }
                         else if (v > 1f) {
-                            num = 1f;
+                            cl = 1f;
                         }
                         else {
-                            num = v;
+                            cl = v;
                         }
-                        float cl = num;
                         fld.field_data[x + y * fld.field_w] = cl;
                         fld.field_bitmap.SetPixel(x, y, color_from_value(cl));
                         return;
@@ -210,21 +207,20 @@ public static partial class Islands {
             if (y >= 0) {
                 if (x < fld.field_w) {
                     if (y < fld.field_h) {
-                        int num = x + y * fld.field_w;
-                        float num_1 = fld.field_data[num] + v;
-                        float num_2;
-                        if (num_1 < 0f) {
-                            num_2 = 0f;
+                        int index = x + y * fld.field_w;
+                        float sum = fld.field_data[index] + v;
+                        float cl;
+                        if (sum < 0f) {
+                            cl = 0f;
                         }
-                        else if (num_1 > 1f) {
-                            num_2 = 1f;
+                        else if (sum > 1f) {
+                            cl = 1f;
                         }
                         else {
-                            num_2 = num_1;
+                            cl = sum;
                         }
-                        float num3 = num_2;
-                        fld.field_data[num] = num3;
-                        fld.field_bitmap.SetPixel(x, y, color_from_value(num3));
+                        fld.field_data[index] = cl;
+                        fld.field_bitmap.SetPixel(x, y, color_from_value(cl));
                         return;
                     }
                     return;
@@ -241,17 +237,12 @@ public static partial class Islands {
     /// zero, and points landing off the grid are dropped by add. An amt of 0 or less does nothing.
     /// </summary>
     public static void random_add(field fld, int x, int y, int amt, float size, float v) {
-        int num1 = 1;
-        int num = amt;
-        if (num >= num1) {
-            int loopVar0 = num1;
-            for (; loopVar0 <= num; ++loopVar0) {
-                float dir = Util.rand_float(0, (float)Math.PI * 2);
-                float rad = Util.rand_float(0, size) * Util.rand_float(0, 1);
-                float x_1 = (float)Math.Cos(dir) * rad;
-                float y_1 = (float)Math.Sin(dir) * rad;
-                add(fld, x + (int)x_1, y + (int)y_1, v);
-            }
+        for (int i = 1; i <= amt; i++) {
+            float dir = Util.rand_float(0, (float)Math.PI * 2);
+            float rad = Util.rand_float(0, size) * Util.rand_float(0, 1);
+            float dx = (float)Math.Cos(dir) * rad;
+            float dy = (float)Math.Sin(dir) * rad;
+            add(fld, x + (int)dx, y + (int)dy, v);
         }
     }
     /// <summary>
@@ -260,19 +251,11 @@ public static partial class Islands {
     /// </summary>
     public static bool is_full(field fld, int x, int y, int xs, int ys) {
         int k = 0;
-        int num1 = 0;
-        int num2 = ys - 1;
-        if (num2 >= num1) {
-            for (int j = num1; j <= num2; j++) {
-                int num3 = 0;
-                int num4 = xs - 1;
-                if (num4 >= num3) {
-                    for (int i = num3; i <= num4; i++) {
-                        float f = get_clamp(fld, x + i, y + j);
-                        if (f >= 0.7f) {
-                            k++;
-                        }
-                    }
+        for (int j = 0; j < ys; j++) {
+            for (int i = 0; i < xs; i++) {
+                float f = get_clamp(fld, x + i, y + j);
+                if (f >= 0.7f) {
+                    k++;
                 }
             }
         }
@@ -286,19 +269,9 @@ public static partial class Islands {
     /// whole bitmap through set one pixel at a time.
     /// </summary>
     public static void clear(field fld) {
-        int num1 = fld.field_w;
-        int num2 = fld.field_h;
-        int num3 = 0;
-        int num4 = num2 - 1;
-        if (num4 >= num3) {
-            for (int y = num3; y <= num4; y++) {
-                int num5 = 0;
-                int num6 = num1 - 1;
-                if (num6 >= num5) {
-                    for (int x = num5; x <= num6; x++) {
-                        set(fld, x, y, Util.rand_float(0, 0.2f));
-                    }
-                }
+        for (int y = 0; y < fld.field_h; y++) {
+            for (int x = 0; x < fld.field_w; x++) {
+                set(fld, x, y, Util.rand_float(0, 0.2f));
             }
         }
     }
