@@ -96,7 +96,7 @@ public static class GameStateGame
                     }
                 }
             }
-            return (Unit)null;
+            return null;
         }
     }
 

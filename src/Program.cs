@@ -153,7 +153,7 @@ public static partial class Program
     // and not held now gives pressed=false, released=true. A press and release that both land
     // between two ticks leave the held flag unchanged, so no edge is reported.
     mouseRef.contents = new GameState.mouse_state(
-      (float)Program.MouseX.contents, (float)Program.MouseY.contents,
+      Program.MouseX.contents, Program.MouseY.contents,
       leftDown, leftDown && !previous.mouse_left_down, !leftDown && previous.mouse_left_down,
       rightDown, rightDown && !previous.mouse_right_down, !rightDown && previous.mouse_right_down);
     // The elapsed time is always the fixed SecondsPerFrame and is never measured, so a slow tick
@@ -191,11 +191,8 @@ public static partial class Program
   [CompilationMapping(SourceConstructFlags.ObjectType)]
   public class DrawPanel : Panel
   {
-    internal int Stage;
-
     public DrawPanel()
     {
-      this.Stage = 1;
       this.DoubleBuffered = true;
     }
   }
@@ -214,7 +211,7 @@ public static partial class Program
     public override Unit Invoke(PaintEventHandler eventDelegate)
     {
       Program.DrawSurface.Paint += eventDelegate;
-      return (Unit)null;
+      return null;
     }
   }
 
@@ -228,7 +225,7 @@ public static partial class Program
     public override Unit Invoke(PaintEventHandler eventDelegate)
     {
       Program.DrawSurface.Paint -= eventDelegate;
-      return (Unit)null;
+      return null;
     }
   }
 
@@ -283,8 +280,7 @@ public static partial class Program
 
     public override Unit Invoke(PaintEventArgs e)
     {
-      Graphics graphic = e.Graphics;
-      return Program.GameStateRef.contents.gs_draw.Invoke(graphic);
+      return Program.GameStateRef.contents.gs_draw.Invoke(e.Graphics);
     }
   }
 
@@ -298,7 +294,7 @@ public static partial class Program
     public override Unit Invoke(MouseEventHandler eventDelegate)
     {
       Program.DrawSurface.MouseMove += eventDelegate;
-      return (Unit)null;
+      return null;
     }
   }
 
@@ -312,7 +308,7 @@ public static partial class Program
     public override Unit Invoke(MouseEventHandler eventDelegate)
     {
       Program.DrawSurface.MouseMove -= eventDelegate;
-      return (Unit)null;
+      return null;
     }
   }
 
@@ -362,7 +358,7 @@ public static partial class Program
     public override Unit Invoke(MouseEventArgs e)
     {
       Program.UpdateMousePosition(e);
-      return (Unit)null;
+      return null;
     }
   }
 
@@ -376,7 +372,7 @@ public static partial class Program
     public override Unit Invoke(MouseEventHandler eventDelegate)
     {
       Program.DrawSurface.MouseDown += eventDelegate;
-      return (Unit)null;
+      return null;
     }
   }
 
@@ -390,7 +386,7 @@ public static partial class Program
     public override Unit Invoke(MouseEventHandler eventDelegate)
     {
       Program.DrawSurface.MouseDown -= eventDelegate;
-      return (Unit)null;
+      return null;
     }
   }
 
@@ -453,7 +449,7 @@ public static partial class Program
       {
         Program.RightButtonDown.contents = true;
       }
-      return (Unit)null;
+      return null;
     }
   }
 
@@ -467,7 +463,7 @@ public static partial class Program
     public override Unit Invoke(MouseEventHandler eventDelegate)
     {
       Program.DrawSurface.MouseUp += eventDelegate;
-      return (Unit)null;
+      return null;
     }
   }
 
@@ -481,7 +477,7 @@ public static partial class Program
     public override Unit Invoke(MouseEventHandler eventDelegate)
     {
       Program.DrawSurface.MouseUp -= eventDelegate;
-      return (Unit)null;
+      return null;
     }
   }
 
@@ -540,7 +536,7 @@ public static partial class Program
       {
         Program.RightButtonDown.contents = false;
       }
-      return (Unit)null;
+      return null;
     }
   }
 
@@ -554,7 +550,7 @@ public static partial class Program
     public override Unit Invoke(EventHandler eventDelegate)
     {
       Program.FrameTimer.Tick += eventDelegate;
-      return (Unit)null;
+      return null;
     }
   }
 
@@ -568,7 +564,7 @@ public static partial class Program
     public override Unit Invoke(EventHandler eventDelegate)
     {
       Program.FrameTimer.Tick -= eventDelegate;
-      return (Unit)null;
+      return null;
     }
   }
 
@@ -619,7 +615,7 @@ public static partial class Program
     public override Unit Invoke(EventArgs args)
     {
       Program.UpdateFrame();
-      return (Unit)null;
+      return null;
     }
   }
 }
