@@ -246,14 +246,11 @@ public static partial class GameState
             {
                 if (obj != null)
                 {
-                    mouse_state x = this;
-                    mouse_state x2 = obj;
-                    IComparer genericComparer = LanguagePrimitives.GenericComparer;
-                    float thisX = x.mouseX;
-                    float otherX = x2.mouseX;
+                    float thisX = this.mouseX;
+                    float otherX = obj.mouseX;
                     // The <, > and == tests settle every ordinary float. Only when one side is NaN
                     // does the comparison fall through to the generic comparer.
-                    int num = (thisX < otherX) ? (-1) : ((thisX > otherX) ? 1 : ((thisX == otherX) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<float>(genericComparer, thisX, otherX)));
+                    int num = (thisX < otherX) ? (-1) : ((thisX > otherX) ? 1 : ((thisX == otherX) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<float>(LanguagePrimitives.GenericComparer, thisX, otherX)));
                     if (num < 0)
                     {
                         return num;
@@ -264,7 +261,7 @@ public static partial class GameState
                     }
                     // An equal mouse_x defers the rest of the ordering to
                     // GameState.CompareMouseStateAfterX.
-                    return GameState.CompareMouseStateAfterX(x, x2, null);
+                    return GameState.CompareMouseStateAfterX(this, obj, null);
                 }
                 else
                 {
@@ -293,15 +290,13 @@ public static partial class GameState
         /// </summary>
         public int CompareTo(object obj, IComparer comp)
         {
-            mouse_state x = (mouse_state)obj;
+            mouse_state other = (mouse_state)obj;
             if (this != null)
             {
-                if ((mouse_state)obj != null)
+                if (other != null)
                 {
-                    mouse_state x2 = this;
-                    mouse_state x3 = x;
-                    float thisX = x2.mouseX;
-                    float otherX = x3.mouseX;
+                    float thisX = this.mouseX;
+                    float otherX = other.mouseX;
                     int num = (thisX < otherX) ? (-1) : ((thisX > otherX) ? 1 : ((thisX == otherX) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<float>(comp, thisX, otherX)));
                     if (num < 0)
                     {
@@ -313,7 +308,7 @@ public static partial class GameState
                     }
                     // An equal mouse_x defers to GameState.CompareMouseStateAfterXWith, passing the
                     // caller's comparer along.
-                    return GameState.CompareMouseStateAfterXWith(comp, x2, x3, null);
+                    return GameState.CompareMouseStateAfterXWith(comp, this, other, null);
                 }
                 else
                 {
@@ -322,7 +317,7 @@ public static partial class GameState
             }
             else
             {
-                if ((mouse_state)obj != null)
+                if (other != null)
                 {
                     return -1;
                 }
@@ -574,8 +569,7 @@ public static partial class GameState
         [CompilationMapping(SourceConstructFlags.UnionCase, 1)]
         public static game_state_update_res NewGSU_Change(game_state item)
         {
-            var change = new GSU_Change(item);
-            return change;
+            return new GSU_Change(item);
         }
         [DebuggerNonUserCode]
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -617,9 +611,8 @@ public static partial class GameState
             [DebuggerNonUserCode]
             get
             {
-                game_state_update_res game_state_update_res = this;
                 // Quit is tested first, then Change, and anything else counts as Normal (0).
-                return (!(game_state_update_res is _GSU_Quit)) ? ((!(game_state_update_res is GSU_Change)) ? 0 : 1) : 2;
+                return (!(this is _GSU_Quit)) ? ((!(this is GSU_Change)) ? 0 : 1) : 2;
             }
         }
 
@@ -647,8 +640,6 @@ namespace Caching
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly GameState.mouse_state DefaultMouseState;
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static int initCounter;
 
         /// <summary>
         /// Runs once, before the first access to DefaultMouseState, so every caller shares that one

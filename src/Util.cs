@@ -19,12 +19,9 @@ public static class Util
     public static Color lerp_color(Color c1, Color c2, float t)
     {
         int num;
-        float num2;
-        float num3;
-        float num4;
         // For example, with red channels 100 and 200: t = 0.25 gives 125, t = 2 gives 300 clamped
         // to 255, and t = -1 gives 0. The cast drops the fraction, so 10.9 becomes 10.
-        return Color.FromArgb((((num = (int)(num2 = ((float)c1.A + t * ((num3 = (float)c2.A) - (num4 = (float)c1.A)))))) < 0) ? 0 : ((num <= 255) ? num : 255), (((num = (int)(num2 = (float)c1.R + t * ((num3 = (float)c2.R) - (num4 = (float)c1.R))))) < 0) ? 0 : ((num <= 255) ? num : 255), (((num = (int)(num2 = (float)c1.G + t * ((num3 = (float)c2.G) - (num4 = (float)c1.G))))) < 0) ? 0 : ((num <= 255) ? num : 255), (((num = (int)(num2 = (float)c1.B + t * ((num3 = (float)c2.B) - (num4 = (float)c1.B))))) < 0) ? 0 : ((num <= 255) ? num : 255));
+        return Color.FromArgb(((num = (int)(c1.A + t * (c2.A - c1.A))) < 0) ? 0 : ((num <= 255) ? num : 255), ((num = (int)(c1.R + t * (c2.R - c1.R))) < 0) ? 0 : ((num <= 255) ? num : 255), ((num = (int)(c1.G + t * (c2.G - c1.G))) < 0) ? 0 : ((num <= 255) ? num : 255), ((num = (int)(c1.B + t * (c2.B - c1.B))) < 0) ? 0 : ((num <= 255) ? num : 255));
     }
 
     /// <summary>
@@ -56,8 +53,6 @@ namespace Caching
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly Random SharedRandom;
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static int initCounter;
 
         static RandomDefaults()
         {

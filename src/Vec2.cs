@@ -29,8 +29,6 @@ namespace Caching
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly Tuple<float, float> ZeroTuple;
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static int initCounter;
 
         static Vec2Defaults()
         {

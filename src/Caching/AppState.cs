@@ -21,7 +21,6 @@ namespace Caching {
     [DebuggerBrowsable (DebuggerBrowsableState.Never)] internal static FSharpRef<GameState.mouse_state> MouseStateCell;
     [DebuggerBrowsable (DebuggerBrowsableState.Never)] internal static FSharpRef<int> MouseXCell, MouseYCell;
     [DebuggerBrowsable (DebuggerBrowsableState.Never)] internal static FSharpRef<bool> LeftButtonCell, RightButtonCell;
-    [DebuggerBrowsable (DebuggerBrowsableState.Never)] internal static int Reserved;
 
     /// <summary>
     /// Entry point. It builds the window, panel, timer and state cells in this order, then runs the
@@ -53,11 +52,10 @@ namespace Caching {
       Program.FrameTimer.Interval = Program.MillisecondsPerFrame;
 
       PanelSizeValue = Program.DrawSurface.ClientSize;
-      int width = PanelSizeValue.Width;
       LastPanelSizeValue = Program.DrawSurface.ClientSize;
       // The game state is created before any event is subscribed. GamePainter and UpdateFrame both
       // dereference this cell.
-      GameStateCell = new FSharpRef<GameState.game_state> (GameStateGame.new_game (width, LastPanelSizeValue.Height));
+      GameStateCell = new FSharpRef<GameState.game_state> (GameStateGame.new_game (PanelSizeValue.Width, LastPanelSizeValue.Height));
       MouseStateCell = new FSharpRef<GameState.mouse_state> (GameState.empty_mouse_state);
       MouseXCell = new FSharpRef<int> (0); MouseYCell = new FSharpRef<int> (0);
       LeftButtonCell = new FSharpRef<bool> (false); RightButtonCell = new FSharpRef<bool> (false);

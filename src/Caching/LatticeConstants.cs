@@ -7,9 +7,6 @@ namespace Caching
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly Fluid.lbm_data_t[] Directions;
 
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static int SpareCount;
-
         static LatticeConstants()
         {
             // Index 0 is rest with weight 4/9, 1-4 are axis directions with 1/9 and 5-8 diagonals
