@@ -393,7 +393,7 @@ public static partial class Fluid
         private static bool EqualsSingle(float left, float right)
         {
             // Treats two NaNs as equal so equality stays reflexive.
-            return (left != left && right != right) || left == right;
+            return (float.IsNaN(left) && float.IsNaN(right)) || left == right;
         }
 
         /// <summary>
